@@ -1,0 +1,5 @@
+using TorreNex.Processor.Modules.Collections;
+
+namespace TorreNex.Processor.Modules
+{
+}

@@ -1,0 +1,104 @@
+/*
+ * Holds an operation list read from the stream and records the slot indexes some ops use; every op
+ * added through the private Add, from the constructor or Merge, updates Slots.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TorreNex.Processor.Modules.Helpers;
+
+namespace TorreNex.Processor.Modules.Collections
+{
+    public sealed class OpCollection : List<Op>
+    {
+        public Slots Slots { get; } = new Slots();
+
+        public OpCollection(ref ModuleFile stream, long records)
+        {
+            for (int x = 0; x < records; x++)
+            {
+                // Each op is an opcode, a parameter count, then that many integer parameters.
+                var op = new Op { OpCode = stream.ReadInt64(), Parameters = new long[stream.ReadInt64()] };
+
+                for (int y = 0; y < op.Parameters.Length; y++)
+                {
+                    op.Parameters[y] = stream.ReadInt64();
+                }
+
+                Add(op);
+            }
+        }
+
+        new private void Add(Op op)
+        {
+            AddSlots(op);
+
+            base.Add(op);
+        }
+
+        private void AddSlots(Op op)
+        {
+            // Only three-parameter ops with opcodes 500 to 599 count: the units digit picks the
+            // slot list, the tens digit which parameter holds the index, so 521 records
+            // Parameters[2] in list 1 and 511 records nothing.
+            if (!(op.Parameters.Length == 3) || !((op.OpCode / 100) == 5)) return;
+            int ind;
+            var tens = ((op.OpCode / 10) % 10);
+            var slot = (int)(op.OpCode % 10);
+            if (tens == 0 || tens == 4 || tens == 6 || (tens == 1 || tens == 5 || tens == 7) && slot == 0) ind = 1;
+            else if ((tens == 2) || (tens == 3 && slot == 0)) ind = 2;
+            else return;
+
+            var index = (int)op.Parameters[ind];
+            var slotList = Slots.GetSlotList(slot);
+            if (!slotList.Contains(index)) slotList.Add(index);
+        }
+
+        /// <summary>
+        /// Slides a window the length of target over parent; for 1 2 3 4 and target 2 3 the second
+        /// window matches. An empty target never matches.
+        /// </summary>
+        private static bool ContainsSubsequence<T>(IEnumerable<T> parent, IEnumerable<T> target)
+        {
+            var array = target.ToArray();
+            var buffer = new LinkedList<T>();
+
+            foreach (var i in parent)
+            {
+                buffer.AddLast(i);
+                if (buffer.Count != array.Length) continue;
+
+                if (buffer.SequenceEqual(array)) return true;
+
+                buffer.RemoveFirst();
+            }
+            return false;
+        }
+
+        public void Merge(OpCollection opCollection)
+        {
+            // Skipped when the other list, ignoring opcodes 500 to 510, already appears
+            // contiguously here.
+            if (ContainsSubsequence(CompileWithoutSlots(), opCollection.CompileWithoutSlots()))
+            {
+                return;
+            }
+            foreach (var op in opCollection)
+            {
+                Add(op);
+            }
+        }
+
+        public string Compile()
+        {
+            var x = this.Select(op => op.Compile()).ToArray();
+            var lines = Op.Combine(x);
+            return String.Join(" ", lines);
+        }
+
+        private IEnumerable<long> CompileWithoutSlots()
+        {
+            return this.Where(e => 500 > e.OpCode || e.OpCode > 510).SelectMany(x => x.Compile());
+        }
+    }
+}
