@@ -405,12 +405,12 @@ namespace TorreNex.Processor.Modules
                     return ScriptCollection.IndexOf(ScriptCollection[value]);
                 case 16: // Sound
                     // First throws InvalidOperationException when no sound has this name; the mesh
-                    // case below behaves the same way.
+                    // case below, which compares the whole Id, behaves the same way.
                     return SoundCollection.IndexOf(SoundCollection.First(x => x.Name.Equals(value)));
                 case 17: // Variables (":var")
                     return int.Parse(value, CultureInfo.InvariantCulture);
                 case 20: // Mesh
-                    return MeshCollection.IndexOf(MeshCollection.First(x => x.Name.Equals(value)));
+                    return MeshCollection.IndexOf(MeshCollection.First(x => x.Id.Equals("mesh_" + value)));
                 case 21: // Presentations
                     return PresentationCollection.IndexOf(PresentationCollection[value]);
             }

@@ -16,24 +16,12 @@ namespace TorreNex.Processor.Modules
         public long[] Parameters;
 
         /// <summary>
-        /// Bit pattern of negative zero, kept because -0.0 == 0.0 is true and only the bits tell
-        /// the two apart.
-        /// </summary>
-        private static readonly long NegativeZeroBits = BitConverter.DoubleToInt64Bits(-0.0);
-
-        private static bool IsNegativeZero(double x)
-        {
-            return BitConverter.DoubleToInt64Bits(x) == NegativeZeroBits;
-        }
-
-        /// <summary>
         /// The n6 format adds group separators, for example 1,234.500000, and removing them leaves
-        /// 1234.500000.
+        /// 1234.500000. Negative zero keeps its minus, as -0.000000.
         /// </summary>
         public static string FormatDouble(double value)
         {
-            return (IsNegativeZero(value) ? "-" : "") +
-                   value.ToString("n6",
+            return value.ToString("n6",
                                   CultureInfo.InvariantCulture).Replace(",", "").Replace(" ", "");
         }
 
@@ -47,8 +35,7 @@ namespace TorreNex.Processor.Modules
                 return "0.0";
 
             var val = value.GetValueOrDefault();
-            return (IsNegativeZero(val) ? "-" : "") +
-                   val.ToString("n6",
+            return val.ToString("n6",
                                 CultureInfo.InvariantCulture).Replace(",", "").Replace(" ", "");
         }
 

@@ -77,9 +77,9 @@ namespace TorreNex.Processor.Modules.Collections
 
         public void Merge(OpCollection opCollection)
         {
-            // Skipped when the other list, ignoring opcodes 500 to 510, already appears
-            // contiguously here.
-            if (ContainsSubsequence(CompileWithoutSlots(), opCollection.CompileWithoutSlots()))
+            // Skipped when the other list is this one, or when, ignoring opcodes 500 to 510, it
+            // already appears contiguously here.
+            if (ReferenceEquals(this, opCollection) || ContainsSubsequence(CompileWithoutSlots(), opCollection.CompileWithoutSlots()))
             {
                 return;
             }

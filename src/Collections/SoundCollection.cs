@@ -29,8 +29,8 @@ namespace TorreNex.Processor.Modules.Collections
             var records = stream.ReadInt64();
             for (int x = 0; x < records; x++)
             {
-                // The first three characters of the name word are dropped.
-                var sound = new Sound { Name = stream.ReadWord().Substring(3) };
+                // The snd_ prefix of the name word is dropped.
+                var sound = new Sound { Name = stream.ReadWord().Substring(4) };
                 Add(sound.Name, sound);
                 stream.ReadInt64();
 

@@ -46,7 +46,7 @@ namespace TorreNex.Processor.Modules.Collections
         }
 
         /// <summary>
-        /// Only Operations feed Slots; slot indexes in Conditions are not included.
+        /// Both Conditions and Operations feed Slots.
         /// </summary>
         public Slots Slots
         {
@@ -55,6 +55,7 @@ namespace TorreNex.Processor.Modules.Collections
                 var ret = new Slots();
                 foreach (var t in this)
                 {
+                    ret.UnionWith(t.Conditions.Slots);
                     ret.UnionWith(t.Operations.Slots);
                 }
                 return ret;

@@ -18,6 +18,12 @@ namespace TorreNex.Processor.Modules.Helpers
     {
         private readonly Queue<string> _words;
 
+        static ModuleFile()
+        {
+            // .NET serves code page 1252 only once the code-pages provider is registered.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         public static StreamWriter GetStreamWriter(string outputPath)
         {
             return new StreamWriter(outputPath, false, Encoding.GetEncoding(1252));

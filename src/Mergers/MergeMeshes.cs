@@ -1,6 +1,6 @@
 /*
- * Adds to the target every source mesh whose name the target lacks, under that name, and returns
- * those meshes.
+ * Adds to the target every source mesh whose id the target lacks, under that id, and returns those
+ * meshes.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,7 @@ namespace TorreNex.Processor.Modules.Mergers
             var newMeshes = (from k in sourceProcessor.MeshCollection.Keys.Values.Except(targetProcessor.MeshCollection.Keys.Values) select sourceProcessor.MeshCollection[k]).ToArray();
             foreach (var item in newMeshes)
             {
-                targetProcessor.MeshCollection.Add(item.Name, item);
+                targetProcessor.MeshCollection.Add(item.Id, item);
             }
             return newMeshes;
         }
