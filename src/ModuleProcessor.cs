@@ -205,6 +205,7 @@ namespace TorreNex.Processor.Modules
                        {
                            "scripts.txt",
                            "strings.txt",
+                           "triggers.txt",
                            "presentations.txt",
                            "mission_templates.txt",
                            "variables.txt",

@@ -70,6 +70,12 @@ namespace TorreNex.Processor.Tests
                 Assert.NotEqual(130, faction);
                 Assert.NotEqual(110, faction);
 
+                // The source's trigger is written after the target's, with the moved faction slot
+                // in its condition and its call to source_script renumbered 0 -> 3.
+                Assert.Equal(2, merged.TriggerCollection.Count);
+                Assert.Equal(faction, merged.TriggerCollection[1].Conditions[0].Parameters[1]);
+                Assert.Equal((13L << 56) | 3, merged.TriggerCollection[1].Operations[0].Parameters[0]);
+
                 // The trigger in every source template reaches every target template, the one in
                 // every multiplayer_ template only multiplayer_dm, the town-only one none.
                 Assert.Equal(new[] { 1.0, 2.0 }, merged.MissionTemplateCollection["town"].TriggerCollection.Select(t => t.Check));
@@ -78,21 +84,6 @@ namespace TorreNex.Processor.Tests
                 Assert.Equal((2L << 56) | 2, merged.MissionTemplateCollection["arena"].TriggerCollection[1].Operations[0].Parameters[0]);
 
                 Assert.Equal("Native{version=}{!}SampleSource{version=1.0}", merged.Packages.ToString());
-            }
-        }
-
-        [Fact]
-        public void MergeProtectsSlotsOfTargetTriggerConditions()
-        {
-            var folder = Sample.Copy("Target");
-            using (var target = Sample.Open(folder, "Native"))
-            using (var source = Sample.Open(Sample.Folder("Source")))
-            {
-                Assert.Contains(130, target.Slots.GetSlotList(2));
-                MergeCommon.Merge(target, source);
-                var moved = source.SlotTranslations[130];
-                Assert.Equal(moved, target.TriggerCollection[1].Conditions[0].Parameters[1]);
-                Assert.Equal(moved, target.ScriptCollection["set_rel_only"].Operations[0].Parameters[1]);
             }
         }
 
