@@ -34,9 +34,7 @@ namespace TorreNex.Processor.Modules
             if (value == null)
                 return "0.0";
 
-            var val = value.GetValueOrDefault();
-            return val.ToString("n6",
-                                CultureInfo.InvariantCulture).Replace(",", "").Replace(" ", "");
+            return FormatDouble(value.GetValueOrDefault());
         }
 
         /// <summary>
