@@ -31,13 +31,14 @@ namespace TorreNex.Processor.Modules.Helpers
 
         private static Encoding GetEncoding(IList<byte> bom)
         {
-            // Later bytes are read only when the earlier ones match, so the data must hold at
-            // least one byte.
+            // Later bytes are read only when the earlier ones match; empty data is read as code page
+            // 1252.
+            if (bom.Count == 0) return Encoding.GetEncoding(1252);
             if (bom[0] == 43 && bom[1] == 47 && bom[2] == 118) return Encoding.UTF7;
             if (bom[0] == 239 && bom[1] == 187 && bom[2] == 191) return Encoding.UTF8;
             if (bom[0] == 255 && bom[1] == 254) return Encoding.Unicode;
             if (bom[0] == 254 && bom[1] == 255) return Encoding.BigEndianUnicode;
-            if (bom[0] == 0 && bom[1] == 0 && bom[2] == 254 && bom[3] == 255) return Encoding.UTF32;
+            if (bom[0] == 0 && bom[1] == 0 && bom[2] == 254 && bom[3] == 255) return new UTF32Encoding(true, true);
             return Encoding.GetEncoding(1252);
         }
 
@@ -68,7 +69,7 @@ namespace TorreNex.Processor.Modules.Helpers
                 {
                     endPositions.Add(new KeyValuePair<int, int>(currentIndex, currentIndex - currentWordStart));
                 }
-                if (c == '\n')
+                if (c == '\n' && endPositions.Count > 0)
                 {
                     newLineIndexes.Add(endPositions.Count - 1);
                 }
@@ -81,7 +82,7 @@ namespace TorreNex.Processor.Modules.Helpers
             }
 
             var returnItems = new string[endPositions.Count];
-            returnItems[0] = "";
+            if (returnItems.Length > 0) returnItems[0] = "";
             var indexToSet = 0;
             foreach (var endPosition in endPositions)
             {

@@ -19,6 +19,12 @@ namespace TorreNex.Processor.Tests
             Assert.Equal("ab", file.ReadWord());
             Assert.Equal(new[] { "c", "d", null }, file.ReadWords(3));
             Assert.Null(file.ReadWord());
+
+            Assert.Equal(new[] { "ab", "c" }, new ModuleFile(Encoding.ASCII.GetBytes("\n\nab c\n")).ReadWords(2));
+            foreach (var text in new[] { "", " \t ", "\r\n" })
+            {
+                Assert.Null(new ModuleFile(Encoding.ASCII.GetBytes(text)).ReadWord());
+            }
         }
 
         [Fact]
