@@ -1,5 +1,0 @@
-using TorreNex.Processor.Modules.Collections;
-
-namespace TorreNex.Processor.Modules
-{
-}
