@@ -224,13 +224,13 @@ namespace TorreNex.Processor.Modules
         void InitPackages(string name = null)
         {
             Packages = new PackageCollection();
-            if (StringCollection.Contains("doghotel_module_merger_packages_v2"))
+            if (StringCollection.Contains(PackageCollection.Idv2))
             {
-                Packages = PackageCollection.FromString(StringCollection["doghotel_module_merger_packages_v2"].Value);
+                Packages = PackageCollection.FromString(StringCollection[PackageCollection.Idv2].Value);
             }
-            else if (StringCollection.Contains("doghotel_module_merger_packages_v1"))
+            else if (StringCollection.Contains(PackageCollection.Idv1))
             {
-                Packages = PackageCollection.FromString(StringCollection["doghotel_module_merger_packages_v1"].Value);
+                Packages = PackageCollection.FromString(StringCollection[PackageCollection.Idv1].Value);
             }
 
             if (name != null)
