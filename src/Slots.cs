@@ -74,16 +74,16 @@ namespace TorreNex.Processor.Modules
             _sceneProp.UnionWith(source._sceneProp);
         }
 
-        public static HashSet<int> HardcodedSlots(int opCode)
+        public static HashSet<int> HardcodedSlots(int typeCode)
         {
             HashSet<int> slots;
             // An unknown code gets a fresh empty set, so Contains on it is simply false.
-            return HardcodedSlotListMap.TryGetValue(opCode, out slots) ? slots : new HashSet<int>();
+            return HardcodedSlotListMap.TryGetValue(typeCode, out slots) ? slots : new HashSet<int>();
         }
 
-        public HashSet<int> GetSlotList(int opCode)
+        public HashSet<int> GetSlotList(int typeCode)
         {
-            return _slotListMap[opCode];
+            return _slotListMap[typeCode];
         }
     }
 }

@@ -41,17 +41,17 @@ namespace TorreNex.Processor.Modules.Collections
             // Only three-parameter ops with opcodes 500 to 599 count: the units digit picks the
             // slot list, the tens digit which parameter holds the index, so 521 records
             // Parameters[2] in list 1 and 511 records nothing.
-            if (!(op.Parameters.Length == 3) || !((op.OpCode / 100) == 5)) return;
-            int ind;
-            var tens = ((op.OpCode / 10) % 10);
-            var slot = (int)(op.OpCode % 10);
-            if (tens == 0 || tens == 4 || tens == 6 || (tens == 1 || tens == 5 || tens == 7) && slot == 0) ind = 1;
-            else if ((tens == 2) || (tens == 3 && slot == 0)) ind = 2;
+            if (op.Parameters.Length != 3 || op.OpCode / 100 != 5) return;
+            int index;
+            var opClass = op.OpCode / 10 % 10;
+            var opType = (int)(op.OpCode % 10);
+            if (opClass == 0 || opClass == 4 || opClass == 6 || (opClass == 1 || opClass == 5 || opClass == 7) && opType == 0) index = 1;
+            else if (opClass == 2 || (opClass == 3 && opType == 0)) index = 2;
             else return;
 
-            var index = (int)op.Parameters[ind];
-            var slotList = Slots.GetSlotList(slot);
-            if (!slotList.Contains(index)) slotList.Add(index);
+            var slot = (int)op.Parameters[index];
+            var slotList = Slots.GetSlotList(opType);
+            if (!slotList.Contains(slot)) slotList.Add(slot);
         }
 
         /// <summary>

@@ -87,30 +87,30 @@ namespace TorreNex.Processor.Modules.Mergers
                 return;
             }
 
-            var opCode = (int)op.Parameters[index];
+            var slot = (int)op.Parameters[index];
             // A source slot that was already moved keeps its new number, so every op that shares
             // it lands on the same target slot.
-            if (sourceProcessor.SlotTranslations.ContainsKey(opCode))
+            if (sourceProcessor.SlotTranslations.ContainsKey(slot))
             {
-                op.Parameters[index] = sourceProcessor.SlotTranslations[opCode];
+                op.Parameters[index] = sourceProcessor.SlotTranslations[slot];
                 return;
             }
 
             // translate source slot to target's using reserved slots
-            var sourceSlotTranslated = targetProcessor.Slots.GetSlotList(opType);
-            if (sourceSlotTranslated == null) return;
+            var targetSlots = targetProcessor.Slots.GetSlotList(opType);
+            if (targetSlots == null) return;
             // Reserved slots, and slots the target does not use, are left as they are.
-            if (Slots.HardcodedSlots(opType).Contains(opCode)) return;
-            if (!sourceSlotTranslated.Contains(opCode)) return;
+            if (Slots.HardcodedSlots(opType).Contains(slot)) return;
+            if (!targetSlots.Contains(slot)) return;
             var targetAvailSlots = new HashSet<int>();
             targetAvailSlots.UnionWith(Slots.TotalSlots);
-            targetAvailSlots.ExceptWith(sourceSlotTranslated);
+            targetAvailSlots.ExceptWith(targetSlots);
             targetAvailSlots.ExceptWith(sourceProcessor.SlotTranslations.Values);
             // The candidates are 100..599 minus the target's used slots and the slots already
             // handed out; HashSet order decides which one is taken, and an empty set makes First
             // throw, so MergeOpCollection drops the op.
             var targetSlot = targetAvailSlots.First();
-            sourceProcessor.SlotTranslations[opCode] = targetSlot;
+            sourceProcessor.SlotTranslations[slot] = targetSlot;
             op.Parameters[index] = targetSlot;
         }
 
