@@ -15,20 +15,20 @@ namespace TorreNex.Processor.Modules.Mergers
         public static void Merge(ModuleProcessor targetProcessor, ModuleProcessor sourceProcessor)
         {
             var sourceTriggerMap = new Dictionary<Trigger, HashSet<MissionTemplate>>();
-            var sourceTriggerMap2 = new Dictionary<string, Trigger>();
+            var sourceTriggersByText = new Dictionary<string, Trigger>();
             foreach (var mt in sourceProcessor.MissionTemplateCollection)
             {
                 foreach (var t in mt.TriggerCollection)
                 {
                     var tStr = new string(t.Compile());
-                    if (!sourceTriggerMap2.ContainsKey(tStr))
+                    if (!sourceTriggersByText.ContainsKey(tStr))
                     {
-                        sourceTriggerMap2.Add(tStr, t);
+                        sourceTriggersByText.Add(tStr, t);
                         sourceTriggerMap.Add(t, new HashSet<MissionTemplate>());
                     }
                     // Later duplicates only add their template to the first trigger's set, so only
                     // that first instance is ever copied.
-                    sourceTriggerMap[sourceTriggerMap2[tStr]].Add(mt);
+                    sourceTriggerMap[sourceTriggersByText[tStr]].Add(mt);
                 }
             }
 
