@@ -91,9 +91,7 @@ namespace TorreNex.Processor.Modules.Collections
 
         public string Compile()
         {
-            var x = this.Select(op => op.Compile()).ToArray();
-            var lines = Op.Combine(x);
-            return String.Join(" ", lines);
+            return String.Join(" ", Op.Combine(this.Select(op => op.Compile()).ToArray()));
         }
 
         private IEnumerable<long> CompileWithoutSlots()

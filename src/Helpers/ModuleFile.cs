@@ -82,7 +82,6 @@ namespace TorreNex.Processor.Modules.Helpers
             }
 
             var returnItems = new string[endPositions.Count];
-            if (returnItems.Length > 0) returnItems[0] = "";
             var indexToSet = 0;
             foreach (var endPosition in endPositions)
             {

@@ -33,7 +33,7 @@ namespace TorreNex.Processor.Modules.Helpers
 
         public ZippedModuleHelper()
         {
-            _zipArchive = new Ionic.Zip.ZipFile();
+            _zipArchive = new ZipFile();
         }
 
         public byte[] GetFile(string fileName)
@@ -41,7 +41,7 @@ namespace TorreNex.Processor.Modules.Helpers
             if (_zipArchive == null) return null;
             if (!_zipArchive.ContainsEntry(fileName)) return null;
 
-            var entry = _zipArchive.Entries.Select(z => z).First(z => z.FileName == fileName);
+            var entry = _zipArchive.Entries.First(z => z.FileName == fileName);
 
             using (var reader = new MemoryStream())
             {

@@ -27,7 +27,7 @@ namespace TorreNex.Processor.Modules.Mergers
             }
 
             // Flattens the new presentations into one op collection per trigger.
-            var opCollectionCollection = (from k in newPresentations let simpleTriggers = from t in k.TriggerCollection select t let opCollections = from simpleTrigger in simpleTriggers select simpleTrigger.Operations from opCollection in opCollections select opCollection).ToArray();
+            var opCollectionCollection = (from k in newPresentations from simpleTrigger in k.TriggerCollection select simpleTrigger.Operations).ToArray();
             foreach (var opCollection in opCollectionCollection)
             {
                 MergeCommon.MergeOpCollection(targetProcessor, sourceProcessor, opCollection);

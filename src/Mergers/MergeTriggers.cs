@@ -12,8 +12,7 @@ namespace TorreNex.Processor.Modules.Mergers
     {
         public static IEnumerable<Trigger> PreMerge(ModuleProcessor targetProcessor, ModuleProcessor sourceProcessor)
         {
-            var newTriggers = (from k in sourceProcessor.TriggerCollection.Except(targetProcessor.TriggerCollection)
-                               select k).ToArray();
+            var newTriggers = sourceProcessor.TriggerCollection.Except(targetProcessor.TriggerCollection).ToArray();
             foreach (var trigger in newTriggers)
             {
                 targetProcessor.TriggerCollection.Add(trigger);
