@@ -43,7 +43,7 @@ namespace TorreNex.Processor.Modules
         /// </summary>
         public long[] Compile()
         {
-            var ret = new long[(2 + Parameters.Length)];
+            var ret = new long[2 + Parameters.Length];
             ret[0] = OpCode;
             ret[1] = Parameters.Length;
             var i = 2;

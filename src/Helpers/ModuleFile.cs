@@ -120,9 +120,7 @@ namespace TorreNex.Processor.Modules.Helpers
         {
             try
             {
-                var value = long.Parse(w, CultureInfo.InvariantCulture);
-                if (value.Equals(0) && w.StartsWith("-", StringComparison.Ordinal)) return 0;
-                return value;
+                return long.Parse(w, CultureInfo.InvariantCulture);
             }
             catch (OverflowException)
             {
